@@ -1,0 +1,187 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using RumbleVoice;
+using Xunit;
+using static TestGame;
+
+public class MicrophoneTests
+{
+    /// <summary>
+    /// Fills echoBuffer with one sample value.
+    /// </summary>
+    static void Hear(short sample)
+    {
+        for (int i = 0; i < RumbleVoiceGame.echoBuffer.Length; i += 2)
+        {
+            RumbleVoiceGame.echoBuffer[i] = (byte)sample;
+            RumbleVoiceGame.echoBuffer[i + 1] = (byte)(sample >> 8);
+        }
+    }
+
+    /// <summary>
+    /// Speaks a loud square wave into the virtual microphone.
+    /// </summary>
+    static void Speak(int milliseconds)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("pacat", "-d micfeed --format=s16le --rate=44100 --channels=1");
+        start.RedirectStandardInput = true;
+        using Process pacat = Process.Start(start);
+        byte[] wave = new byte[44100 * milliseconds / 1000 * 2];
+        for (int i = 0; i < wave.Length; i += 2)
+        {
+            wave[i + 1] = (i / 200 % 2 == 0) ? (byte)0x60 : (byte)0xA0;
+        }
+        pacat.StandardInput.BaseStream.Write(wave);
+        pacat.StandardInput.Close();
+    }
+
+    [Fact]
+    public void AStartsRecordingTheMicrophoneIntoTheEchoBufferAndBStopsIt() => Run(game =>
+    {
+        GameplayScreen gameplay = game.StartGameplay();
+        Press(gameplay, Keys.A);
+        Assert.Equal(MicrophoneState.Started, RumbleVoiceGame.activeMicrophone.State);
+        Assert.True(RumbleVoiceGame.wasRecordingStarted);
+
+        Speak(1500);
+        Stopwatch waited = Stopwatch.StartNew();
+        while (RumbleVoiceGame.echoBuffer.All(b => b == 0) && waited.ElapsedMilliseconds < 5000)
+        {
+            game.RunOneFrame();
+        }
+        Assert.Contains(RumbleVoiceGame.echoBuffer, b => b != 0);
+
+        RumbleVoiceGame.Controller_Counter[2] = 50;
+        Press(gameplay, Pad(Vector2.Zero, Vector2.Zero, Buttons.B));
+        Assert.Equal(MicrophoneState.Stopped, RumbleVoiceGame.activeMicrophone.State);
+        Assert.False(RumbleVoiceGame.wasRecordingStarted);
+        Assert.All(RumbleVoiceGame.Controller_Counter, counter => Assert.Equal(0, counter));
+    });
+
+    [Fact]
+    public void OnlyALoudSampleStartsARumblePulse() => Run(game =>
+    {
+        GameplayScreen gameplay = game.StartGameplay();
+        Press(gameplay, Keys.A);
+
+        Hear(0);
+        gameplay.Update(new GameTime(), false, false);
+        Assert.Equal(0, RumbleVoiceGame.Controller_Counter[0]);
+        Assert.Equal(0, RumbleVoiceGame.Controller_LeftAmt[0]);
+
+        // -5462 lands at Y 420 on the 720-high view: yPos 4.2, the waveform's threshold.
+        Hear(-5462);
+        gameplay.Update(new GameTime(), false, false);
+        Assert.Equal(0.05f, RumbleVoiceGame.Controller_Counter[0]);
+        Assert.Equal(0.205f, RumbleVoiceGame.Controller_LeftAmt[0], 0.001f);
+        Assert.Equal(0.205f, RumbleVoiceGame.Controller_RightAmt[0], 0.001f);
+    });
+
+    [Fact]
+    public void RumbleAndSensitivityStayWithinTheirRanges() => Run(game =>
+    {
+        GameplayScreen gameplay = game.StartGameplay();
+        for (int i = 0; i < 12; i++)
+        {
+            Press(gameplay, Pad(Vector2.UnitY, Vector2.Zero));
+            Press(gameplay, Pad(Vector2.Zero, Vector2.Zero, Buttons.DPadUp));
+        }
+        Assert.Equal(10, gameplay.Field<float>("rumbleAmount"));
+        Assert.Equal(10, GameplayScreen.sensAmount);
+        gameplay.RumbleController(0, 0.21f, 0.21f, 0.05f);
+        Assert.Equal(1, RumbleVoiceGame.Controller_LeftAmt[0]);
+
+        for (int i = 0; i < 12; i++)
+        {
+            Press(gameplay, Pad(-Vector2.UnitY, Vector2.Zero));
+            Press(gameplay, Pad(Vector2.Zero, Vector2.Zero, Buttons.DPadDown));
+        }
+        Assert.Equal(0, gameplay.Field<float>("rumbleAmount"));
+        Assert.Equal(1, GameplayScreen.sensAmount);
+        RumbleVoiceGame.Controller_Counter[0] = 0;
+        gameplay.RumbleController(0, 0.21f, 0.21f, 0.05f);
+        Assert.Equal(0, RumbleVoiceGame.Controller_LeftAmt[0]);
+    });
+
+    [Fact]
+    public void TheVisualizersGoInOrderAndStopAtTheEnds() => Run(game =>
+    {
+        Guide.IsTrialMode = false;
+        GameplayScreen gameplay = game.StartGameplay();
+        foreach (int expected in new[] { 1, 2, 3, 3 })
+        {
+            Press(gameplay, Keys.OemPlus);
+            Assert.Equal(expected, gameplay.Field<int>("currentVisualizer"));
+        }
+        foreach (int expected in new[] { 2, 1, 0, 0 })
+        {
+            Press(gameplay, Pad(Vector2.Zero, Vector2.Zero, Buttons.LeftShoulder));
+            Assert.Equal(expected, gameplay.Field<int>("currentVisualizer"));
+        }
+    });
+
+    [Fact]
+    public void TheCatAndTheTurtleOpenTheirMouthsWithTheVoice() => Run(game =>
+    {
+        GameplayScreen gameplay = game.StartGameplay();
+        GraphicsDevice device = game.GraphicsDevice;
+        Texture2D Solid(Color color)
+        {
+            Texture2D texture = new Texture2D(device, 1, 1);
+            texture.SetData(new[] { color });
+            return texture;
+        }
+        GameplayScreen.talkingCat_MouthClosedTexture = GameplayScreen.talkingLizard_MouthClosedTexture = Solid(Color.Red);
+        GameplayScreen.talkingCat_MouthHalfOpenTexture = GameplayScreen.talkingLizard_MouthHalfOpenTexture = Solid(Color.Lime);
+        GameplayScreen.talkingCat_MouthOpenTexture = GameplayScreen.talkingLizard_MouthOpenTexture = Solid(Color.Blue);
+        GameplayScreen.TimeTillCatNextBlink = GameplayScreen.TimeTillTutleNextBlink = 10;
+
+        using RenderTarget2D target = new RenderTarget2D(device, 1280, 720);
+        Color[] pixel = new Color[1];
+        Color Mouth(Action<SpriteBatch, SpriteFont> draw, short sample)
+        {
+            Hear(sample);
+            device.SetRenderTarget(target);
+            device.Clear(Color.Black);
+            draw(game.Screens().SpriteBatch, RumbleVoiceGame.font);
+            device.SetRenderTarget(null);
+            target.GetData(0, new Rectangle(0, 0, 1, 1), pixel, 0, 1);
+            return pixel[0];
+        }
+
+        // Silence is yPos 3.6, -1820 is 3.8 and -3641 is 4.0.
+        foreach (Action<SpriteBatch, SpriteFont> draw in new Action<SpriteBatch, SpriteFont>[] { GameplayScreen.DrawTalkingCat, GameplayScreen.DrawTalkingLizard })
+        {
+            Assert.Equal(Color.Red, Mouth(draw, 0));
+            Assert.Equal(Color.Lime, Mouth(draw, -1820));
+            Assert.Equal(Color.Blue, Mouth(draw, -3641));
+            Assert.Equal(Color.Blue, Mouth(draw, 3641));
+        }
+    });
+
+    [Fact]
+    public void WithoutAMicrophoneTheControlsAreIgnored() => Run(game =>
+    {
+        GameplayScreen gameplay = game.StartGameplay();
+        Microphone microphone = RumbleVoiceGame.activeMicrophone;
+        RumbleVoiceGame.activeMicrophone = null;
+        try
+        {
+            Assert.False(RumbleVoiceGame.activeMicrophone.IsConnected());
+            Press(gameplay, Keys.A);
+            Press(gameplay, Keys.Y);
+            Assert.Equal(MicrophoneState.Stopped, microphone.State);
+            Assert.False(RumbleVoiceGame.playbackON);
+        }
+        finally
+        {
+            RumbleVoiceGame.activeMicrophone = microphone;
+        }
+    });
+}
