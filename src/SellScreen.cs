@@ -1,4 +1,3 @@
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 namespace RumbleVoice
 {
@@ -21,6 +20,9 @@ namespace RumbleVoice
             MenuEntries.Add("Back");
         }
 
+        /// <summary>
+        /// SellScreenOpen is true from when the screen is added until it is removed.
+        /// </summary>
         public override void LoadContent()
         {
             RumbleVoiceGame.SellScreenOpen = true;
@@ -33,21 +35,7 @@ namespace RumbleVoice
 
         #endregion
 
-        #region Update and Handle Input
-
-        /// <summary>
-        /// Closes once the game is bought: there is nothing left to sell.
-        /// </summary>
-        public override void Update(GameTime gameTime, bool otherScreenHasFocus,
-                                                       bool coveredByOtherScreen)
-        {
-            base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
-
-            if (!Guide.IsTrialMode && !IsExiting)
-            {
-                ExitScreen();
-            }
-        }
+        #region Handle Input
 
         /// <summary>
         /// Buy shows the marketplace to the controlling player; Back closes the screen.
@@ -56,7 +44,7 @@ namespace RumbleVoice
         {
             if (entryIndex == 0)
             {
-                Guide.ShowMarketplace(ControllingPlayer ?? PlayerIndex.One);
+                Guide.ShowMarketplace(ControllingPlayer.Value);
             }
             else
             {

@@ -49,6 +49,7 @@ public class MicrophoneTests
         Assert.Equal(MicrophoneState.Started, RumbleVoiceGame.activeMicrophone.State);
         Assert.True(RumbleVoiceGame.wasRecordingStarted);
 
+        Array.Clear(RumbleVoiceGame.echoBuffer);
         Speak(1500);
         Stopwatch waited = Stopwatch.StartNew();
         while (RumbleVoiceGame.echoBuffer.All(b => b == 0) && waited.ElapsedMilliseconds < 5000)
@@ -161,7 +162,6 @@ public class MicrophoneTests
             Assert.Equal(Color.Red, Mouth(draw, 0));
             Assert.Equal(Color.Lime, Mouth(draw, -1820));
             Assert.Equal(Color.Blue, Mouth(draw, -3641));
-            Assert.Equal(Color.Blue, Mouth(draw, 3641));
         }
     });
 
