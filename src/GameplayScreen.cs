@@ -572,7 +572,7 @@ namespace RumbleVoice
                             // the value unchanged.
                             if(RumbleVoiceGame.soundON && rumbleAmount < 10)
                                 RumbleVoiceGame.soundEffect_SliderClick.Play();
-                            else
+                            else if (RumbleVoiceGame.soundON)
                                 RumbleVoiceGame.soundEffect_SliderCancel.Play();
 
                             action = true;
@@ -589,7 +589,7 @@ namespace RumbleVoice
                         {
                             if (RumbleVoiceGame.soundON && rumbleAmount > 0)
                                 RumbleVoiceGame.soundEffect_SliderClick.Play();
-                            else
+                            else if (RumbleVoiceGame.soundON)
                                 RumbleVoiceGame.soundEffect_SliderCancel.Play();
 
                             action = true;
@@ -605,7 +605,7 @@ namespace RumbleVoice
                         {
                             if (RumbleVoiceGame.soundON && sensAmount < 10)
                                 RumbleVoiceGame.soundEffect_SliderClick.Play();
-                            else
+                            else if (RumbleVoiceGame.soundON)
                                 RumbleVoiceGame.soundEffect_SliderCancel.Play();
 
                             action = true;
@@ -622,7 +622,7 @@ namespace RumbleVoice
                         {
                             if (RumbleVoiceGame.soundON && sensAmount > 1)
                                 RumbleVoiceGame.soundEffect_SliderClick.Play();
-                            else
+                            else if (RumbleVoiceGame.soundON)
                                 RumbleVoiceGame.soundEffect_SliderCancel.Play();
 
                             action = true;
@@ -640,7 +640,7 @@ namespace RumbleVoice
                     {
                         if (RumbleVoiceGame.soundON && currentVisualizer > 0)
                             RumbleVoiceGame.soundEffect_Click.Play();
-                        else
+                        else if (RumbleVoiceGame.soundON)
                             RumbleVoiceGame.soundEffect_Cancel.Play();
 
                         action = true;
@@ -656,7 +656,7 @@ namespace RumbleVoice
                     {
                         if (RumbleVoiceGame.soundON && currentVisualizer < visMAX)
                             RumbleVoiceGame.soundEffect_Click.Play();
-                        else
+                        else if (RumbleVoiceGame.soundON)
                             RumbleVoiceGame.soundEffect_Cancel.Play();
 
                         // In trial, the next visualizer is blocked and the purchase screen opens
@@ -730,7 +730,7 @@ namespace RumbleVoice
                             {
                                 if (RumbleVoiceGame.soundON && pitchAmount < 10)
                                     RumbleVoiceGame.soundEffect_SliderClick.Play();
-                                else
+                                else if (RumbleVoiceGame.soundON)
                                     RumbleVoiceGame.soundEffect_SliderCancel.Play();
                                 // Raising pitch is blocked in trial; lowering it is always
                                 // allowed.
@@ -764,7 +764,7 @@ namespace RumbleVoice
                             {
                                 if (RumbleVoiceGame.soundON && pitchAmount > 0)
                                     RumbleVoiceGame.soundEffect_SliderClick.Play();
-                                else
+                                else if (RumbleVoiceGame.soundON)
                                     RumbleVoiceGame.soundEffect_SliderCancel.Play();
 
                                 action = true;
@@ -1533,13 +1533,13 @@ namespace RumbleVoice
                         if (RumbleVoiceGame.musicNotes[i2].scale < wantedScale)
                         {
                             RumbleVoiceGame.musicNotes[i2].scale += 0.005f * (RumbleVoiceGame.elapsedTime);
-                            float transparency = MathHelper.Lerp(0, 255, MathHelper.Clamp(RumbleVoiceGame.musicNotes[i2].scale, 0.5f, 2));
+                            float transparency = MathHelper.Lerp(0, 255, MathHelper.Clamp(RumbleVoiceGame.musicNotes[i2].scale, 0.5f, 1));
                             RumbleVoiceGame.musicNotes[i2].color.A = (byte)transparency;
                         }
                         if (RumbleVoiceGame.musicNotes[i2].scale > wantedScale)
                         {
                             RumbleVoiceGame.musicNotes[i2].scale -= 0.005f * (RumbleVoiceGame.elapsedTime);
-                            float transparency = MathHelper.Lerp(255, 0, MathHelper.Clamp(RumbleVoiceGame.musicNotes[i2].scale, 2f, 0.5f));
+                            float transparency = MathHelper.Lerp(255, 0, MathHelper.Clamp(RumbleVoiceGame.musicNotes[i2].scale, 0.5f, 1f));
                             RumbleVoiceGame.musicNotes[i2].color.A = (byte)transparency;
                         }
 

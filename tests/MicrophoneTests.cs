@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
@@ -25,6 +28,19 @@ public class MicrophoneTests
     }
 
     /// <summary>
+    /// A loud square wave, 16-bit mono at 44100 Hz.
+    /// </summary>
+    static byte[] Loud(int milliseconds)
+    {
+        byte[] wave = new byte[44100 * milliseconds / 1000 * 2];
+        for (int i = 0; i < wave.Length; i += 2)
+        {
+            wave[i + 1] = (i / 200 % 2 == 0) ? (byte)0x60 : (byte)0xA0;
+        }
+        return wave;
+    }
+
+    /// <summary>
     /// Speaks a loud square wave into the virtual microphone.
     /// </summary>
     static void Speak(int milliseconds)
@@ -32,13 +48,28 @@ public class MicrophoneTests
         ProcessStartInfo start = new ProcessStartInfo("pacat", "-d micfeed --format=s16le --rate=44100 --channels=1");
         start.RedirectStandardInput = true;
         using Process pacat = Process.Start(start);
-        byte[] wave = new byte[44100 * milliseconds / 1000 * 2];
-        for (int i = 0; i < wave.Length; i += 2)
-        {
-            wave[i + 1] = (i / 200 % 2 == 0) ? (byte)0x60 : (byte)0xA0;
-        }
-        pacat.StandardInput.BaseStream.Write(wave);
+        pacat.StandardInput.BaseStream.Write(Loud(milliseconds));
         pacat.StandardInput.Close();
+    }
+
+    /// <summary>
+    /// Whether the game's speaker plays anything loud while the action runs or soon after.
+    /// </summary>
+    static bool Heard(Action action)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("parec", "-d speaker.monitor --format=s16le --rate=8000 --channels=1 --raw --latency-msec=50");
+        start.RedirectStandardOutput = true;
+        using Process parec = Process.Start(start);
+        using MemoryStream heard = new MemoryStream();
+        // The first bytes tell that the recording runs.
+        parec.StandardOutput.BaseStream.ReadExactly(new byte[2]);
+        Task copy = parec.StandardOutput.BaseStream.CopyToAsync(heard);
+        action();
+        Thread.Sleep(700);
+        parec.Kill();
+        copy.Wait();
+        byte[] samples = heard.ToArray();
+        return Enumerable.Range(0, samples.Length / 2).Any(i => Math.Abs((short)(samples[2 * i] | samples[2 * i + 1] << 8)) > 4000);
     }
 
     [Fact]
@@ -108,6 +139,30 @@ public class MicrophoneTests
         RumbleVoiceGame.Controller_Counter[0] = 0;
         gameplay.RumbleController(0, 0.21f, 0.21f, 0.05f);
         Assert.Equal(0, RumbleVoiceGame.Controller_LeftAmt[0]);
+
+        // A step past a limit sounds the cancel sound, but not with the sound off.
+        SoundEffect cancel = RumbleVoiceGame.soundEffect_SliderCancel;
+        RumbleVoiceGame.soundEffect_SliderCancel = new SoundEffect(Loud(500), 44100, AudioChannels.Mono);
+        Assert.True(Heard(() => Press(gameplay, Pad(-Vector2.UnitY, Vector2.Zero))));
+        RumbleVoiceGame.soundON = false;
+        Assert.False(Heard(() => Press(gameplay, Pad(-Vector2.UnitY, Vector2.Zero))));
+        RumbleVoiceGame.soundEffect_SliderCancel = cancel;
+    });
+
+    [Fact]
+    public void ANoteFadesWithItsScale() => Run(game =>
+    {
+        game.StartGameplay();
+        RumbleVoiceGame.elapsedTime = 16;
+        RumbleVoiceGame.musicNotes.Clear();
+        // At the top a note grows toward scale 2, at the bottom it shrinks toward 0, 0.08 a frame.
+        MusicNote growing = new MusicNote { texture = GameplayScreen.music_note_1_Texture, position = new Vector2(640, RumbleVoiceGame.safeBounds.Top), scale = 1.5f };
+        MusicNote shrinking = new MusicNote { texture = GameplayScreen.music_note_1_Texture, position = new Vector2(640, RumbleVoiceGame.safeBounds.Bottom), scale = 0.7f };
+        RumbleVoiceGame.musicNotes.AddRange(new[] { growing, shrinking });
+
+        GameplayScreen.DrawSoundGlobe(game.Screens().SpriteBatch, RumbleVoiceGame.font);
+        Assert.Equal(255, growing.color.A);
+        Assert.Equal(96, shrinking.color.A);
     });
 
     [Fact]

@@ -42,6 +42,7 @@ static class TestGame
                 RumbleVoiceGame.wasJustPaused = RumbleVoiceGame.wasRecordingStarted = RumbleVoiceGame.SellScreenOpen = false;
                 Array.Clear(RumbleVoiceGame.Controller_Counter);
                 Array.Clear(RumbleVoiceGame.Controller_LeftAmt);
+                RumbleVoiceGame.soundON = true;
                 GameplayScreen.pitchAmount = 0;
                 GameplayScreen.sensAmount = 1;
                 Guide.IsTrialMode = true;
