@@ -69,7 +69,7 @@ public class MicrophoneTests
         parec.Kill();
         copy.Wait();
         byte[] samples = heard.ToArray();
-        return Enumerable.Range(0, samples.Length / 2).Any(i => Math.Abs((short)(samples[2 * i] | samples[2 * i + 1] << 8)) > 4000);
+        return Enumerable.Range(0, samples.Length / 2).Any(i => Math.Abs(RumbleVoiceGame.ReadSample(samples, 2 * i)) > 4000);
     }
 
     [Fact]
