@@ -67,16 +67,16 @@ namespace RumbleVoice
         public static Texture2D talkingCat_BlinkTexture;
         public static Texture2D talkingTurtle_BlinkTexture;
 
-        public static Texture2D talkingLizard_MouthOpenTexture;
-        public static Texture2D talkingLizard_MouthHalfOpenTexture;
-        public static Texture2D talkingLizard_MouthClosedTexture;
+        public static Texture2D talkingTurtle_MouthOpenTexture;
+        public static Texture2D talkingTurtle_MouthHalfOpenTexture;
+        public static Texture2D talkingTurtle_MouthClosedTexture;
 
         /// <summary>
         /// Blink timers count down in seconds in Update; a blink shows while a timer is at or below
         /// zero.
         /// </summary>
         public static float TimeTillCatNextBlink = 0.5f;
-        public static float TimeTillTutleNextBlink = 0.7f;
+        public static float TimeTillTurtleNextBlink = 0.7f;
         Texture2D playbackDisabledTexture;
         Texture2D playbackEnabledTexture;
 
@@ -208,9 +208,9 @@ namespace RumbleVoice
             talkingCat_MouthHalfOpenTexture = content.Load<Texture2D>("NewTalkingCat_MouthHalfOpen");
             talkingCat_MouthClosedTexture = content.Load<Texture2D>("NewTalkingCat_MouthClosed");
 
-            talkingLizard_MouthOpenTexture = content.Load<Texture2D>("TalkingTurtle_MouthOpen");
-            talkingLizard_MouthHalfOpenTexture = content.Load<Texture2D>("TalkingTurtle_MouthHalfOpen");
-            talkingLizard_MouthClosedTexture = content.Load<Texture2D>("TalkingTurtle_MouthClosed");
+            talkingTurtle_MouthOpenTexture = content.Load<Texture2D>("TalkingTurtle_MouthOpen");
+            talkingTurtle_MouthHalfOpenTexture = content.Load<Texture2D>("TalkingTurtle_MouthHalfOpen");
+            talkingTurtle_MouthClosedTexture = content.Load<Texture2D>("TalkingTurtle_MouthClosed");
 
             playbackDisabledTexture = content.Load<Texture2D>("PlaybackDisabled");
             playbackEnabledTexture = content.Load<Texture2D>("PlaybackEnabled");
@@ -291,7 +291,7 @@ namespace RumbleVoice
             // Timers are kept in seconds, so elapsed milliseconds are divided by 1000; 16 ms takes
             // 0.016 off.
             TimeTillCatNextBlink -= 1.0f * (elapsedTime / 1000.0f);
-            TimeTillTutleNextBlink -= 1.0f * (elapsedTime / 1000.0f);
+            TimeTillTurtleNextBlink -= 1.0f * (elapsedTime / 1000.0f);
 
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
 
@@ -991,7 +991,7 @@ namespace RumbleVoice
                     DrawTalkingCat(spriteBatch, RumbleVoiceGame.font);
                     break;
                 case 3:
-                    DrawTalkingLizard(spriteBatch, RumbleVoiceGame.font);
+                    DrawTalkingTurtle(spriteBatch, RumbleVoiceGame.font);
                     break;
                 default:
                     break;
@@ -1707,7 +1707,7 @@ namespace RumbleVoice
         /// <summary>
         /// Draws the turtle the same way as the cat, using its own textures and blink timer.
         /// </summary>
-        public static void DrawTalkingLizard(SpriteBatch spriteBatch, SpriteFont font)
+        public static void DrawTalkingTurtle(SpriteBatch spriteBatch, SpriteFont font)
         {
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend);
 
@@ -1767,25 +1767,25 @@ namespace RumbleVoice
 
                     if (yPos > 3.5 - threshold && yPos < 3.7 - threshold)
                     {
-                        spriteBatch.Draw(talkingLizard_MouthClosedTexture, new Vector2(0, 0), Color.White);
+                        spriteBatch.Draw(talkingTurtle_MouthClosedTexture, new Vector2(0, 0), Color.White);
                     }
                     else if (yPos >= 3.7 - threshold && yPos < 3.9 - threshold)
                     {
-                        spriteBatch.Draw(talkingLizard_MouthHalfOpenTexture, new Vector2(0, 0), Color.White);
+                        spriteBatch.Draw(talkingTurtle_MouthHalfOpenTexture, new Vector2(0, 0), Color.White);
                     }
                     else
                     {
-                        spriteBatch.Draw(talkingLizard_MouthOpenTexture, new Vector2(0, 0), Color.White);
+                        spriteBatch.Draw(talkingTurtle_MouthOpenTexture, new Vector2(0, 0), Color.White);
                     }
 
-                    if (TimeTillTutleNextBlink <= 0)
+                    if (TimeTillTurtleNextBlink <= 0)
                     {
                         spriteBatch.Draw(talkingTurtle_BlinkTexture, new Vector2(0, 0), Color.White);
-                        if (TimeTillTutleNextBlink < -.15f)
+                        if (TimeTillTurtleNextBlink < -.15f)
                         {
                             Random random = new Random();
                             // The turtle blinks less often than the cat, every 3..9 whole seconds.
-                            TimeTillTutleNextBlink = (random.Next(3, 10));
+                            TimeTillTurtleNextBlink = (random.Next(3, 10));
                         }
                     }
 

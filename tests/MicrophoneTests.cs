@@ -193,10 +193,10 @@ public class MicrophoneTests
             texture.SetData(new[] { color });
             return texture;
         }
-        GameplayScreen.talkingCat_MouthClosedTexture = GameplayScreen.talkingLizard_MouthClosedTexture = Solid(Color.Red);
-        GameplayScreen.talkingCat_MouthHalfOpenTexture = GameplayScreen.talkingLizard_MouthHalfOpenTexture = Solid(Color.Lime);
-        GameplayScreen.talkingCat_MouthOpenTexture = GameplayScreen.talkingLizard_MouthOpenTexture = Solid(Color.Blue);
-        GameplayScreen.TimeTillCatNextBlink = GameplayScreen.TimeTillTutleNextBlink = 10;
+        GameplayScreen.talkingCat_MouthClosedTexture = GameplayScreen.talkingTurtle_MouthClosedTexture = Solid(Color.Red);
+        GameplayScreen.talkingCat_MouthHalfOpenTexture = GameplayScreen.talkingTurtle_MouthHalfOpenTexture = Solid(Color.Lime);
+        GameplayScreen.talkingCat_MouthOpenTexture = GameplayScreen.talkingTurtle_MouthOpenTexture = Solid(Color.Blue);
+        GameplayScreen.TimeTillCatNextBlink = GameplayScreen.TimeTillTurtleNextBlink = 10;
 
         using RenderTarget2D target = new RenderTarget2D(device, 1280, 720);
         Color[] pixel = new Color[1];
@@ -212,7 +212,7 @@ public class MicrophoneTests
         }
 
         // Silence is yPos 3.6, -1820 is 3.8 and -3641 is 4.0.
-        foreach (Action<SpriteBatch, SpriteFont> draw in new Action<SpriteBatch, SpriteFont>[] { GameplayScreen.DrawTalkingCat, GameplayScreen.DrawTalkingLizard })
+        foreach (Action<SpriteBatch, SpriteFont> draw in new Action<SpriteBatch, SpriteFont>[] { GameplayScreen.DrawTalkingCat, GameplayScreen.DrawTalkingTurtle })
         {
             Assert.Equal(Color.Red, Mouth(draw, 0));
             Assert.Equal(Color.Lime, Mouth(draw, -1820));
