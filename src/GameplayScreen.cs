@@ -174,11 +174,11 @@ namespace RumbleVoice
                 content = new ContentManager(ScreenManager.Game.Services, "Content");
             }
             gameFont = content.Load<SpriteFont>("MyFont");
-            foreach(MusicNote Pmusicnote in RumbleVoiceGame.musicNotes)
+            foreach(MusicNote musicNote in RumbleVoiceGame.musicNotes)
             {
-                if (Pmusicnote.texture != null)
+                if (musicNote.texture != null)
                 {
-                    Pmusicnote.texture.Dispose();
+                    musicNote.texture.Dispose();
                 }
             }
             // The note pool is emptied so DrawSoundGlobe rebuilds it using the textures loaded
@@ -866,24 +866,24 @@ namespace RumbleVoice
                 {
                     // Counters are indexed through controllingPlayer, so that array must hold at
                     // least 4 entries.
-                    int playerPcount = (int)RumbleVoiceGame.controllingPlayer[i];
+                    int player = (int)RumbleVoiceGame.controllingPlayer[i];
                     if (GamePad.GetState((PlayerIndex)i).IsConnected && RumbleVoiceGame.activeMicrophone != null && RumbleVoiceGame.activeMicrophone.IsConnected() && RumbleVoiceGame.activeMicrophone.State == MicrophoneState.Started)
                     {
 
                         
-                        if (RumbleVoiceGame.Controller_Counter[playerPcount] > 0)
+                        if (RumbleVoiceGame.Controller_Counter[player] > 0)
                         {
                             // The counter loses elapsed milliseconds per frame, so a duration is
                             // measured in milliseconds here.
-                            RumbleVoiceGame.Controller_Counter[playerPcount] -= 1.0f * elapsedTime;
-                            GamePad.SetVibration((PlayerIndex)playerPcount, RumbleVoiceGame.Controller_LeftAmt[playerPcount],
-                                                            RumbleVoiceGame.Controller_RightAmt[playerPcount]);
+                            RumbleVoiceGame.Controller_Counter[player] -= 1.0f * elapsedTime;
+                            GamePad.SetVibration((PlayerIndex)player, RumbleVoiceGame.Controller_LeftAmt[player],
+                                                            RumbleVoiceGame.Controller_RightAmt[player]);
                         }
                         else
                         {
-                            GamePad.SetVibration((PlayerIndex)playerPcount, 0.0f, 0.0f);
+                            GamePad.SetVibration((PlayerIndex)player, 0.0f, 0.0f);
                             // The counter is floored at 0 so that a new pulse can start.
-                            RumbleVoiceGame.Controller_Counter[playerPcount] = 0;
+                            RumbleVoiceGame.Controller_Counter[player] = 0;
                         }
                     }
                 }
