@@ -311,11 +311,11 @@ namespace RumbleVoice
                     // Map data onto the display, though only the first part if we didn't
                     // fill the entire window.
 
-                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / (float)echoSnapshotSamples);
+                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / echoSnapshotSamples);
                     // Maps a sample in -32767..32767 onto the viewport, with silence on the centre
                     // line; on a 720-high view a silent sample gives Y 360, and full negative
                     // gives Y 720.
-                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - ((float)RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
+                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - (RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
 
                     // Scaled copy of Y that all the thresholds compare against; for a 720-high
                     // view silence is 3.6.
@@ -646,7 +646,7 @@ namespace RumbleVoice
                         action = true;
                         currentVisualizer--;
                         // Going below the first visualizer stays on 0.
-                        currentVisualizer = (int)MathHelper.Clamp(currentVisualizer, 0, visMAX);
+                        currentVisualizer = MathHelper.Clamp(currentVisualizer, 0, visMAX);
                     }
 
                     //next
@@ -665,7 +665,7 @@ namespace RumbleVoice
                         {
                             action = true;
                             currentVisualizer++;
-                            currentVisualizer = (int)MathHelper.Clamp(currentVisualizer, 0, visMAX);
+                            currentVisualizer = MathHelper.Clamp(currentVisualizer, 0, visMAX);
                         }
                         else
                         {
@@ -928,8 +928,8 @@ namespace RumbleVoice
 
             Vector2 amount = new Vector2(leftamount, rightamount);
             // Motor speeds must stay within 0..1.
-            amount.X = MathHelper.Clamp(amount.X, 0, (float)1);
-            amount.Y = MathHelper.Clamp(amount.Y, 0, (float)1);
+            amount.X = MathHelper.Clamp(amount.X, 0, 1);
+            amount.Y = MathHelper.Clamp(amount.Y, 0, 1);
             // Duration is counted down in milliseconds in HandlePlayerInput; with 0.05 the pulse
             // ends on the first countdown.
             RumbleVoiceGame.Controller_Counter[(int)RumbleVoiceGame.controllingPlayer[playerIDX]] = Duration;
@@ -1323,8 +1323,8 @@ namespace RumbleVoice
                     // Map data onto the display, though only the first part if we didn't
                     // fill the entire window.
 
-                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / (float)echoSnapshotSamples);
-                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - ((float)RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
+                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / echoSnapshotSamples);
+                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - (RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
 
                     float yPos = RumbleVoiceGame.vertexPosColor[index].Position.Y * .01f;
 
@@ -1406,7 +1406,7 @@ namespace RumbleVoice
 
                         // Random.Next(3, 4) always returns 3, so this mass ends in 3..4 after the
                         // subtraction below.
-                        musicnote.Mass = massADD + (float)random.Next(3, 4);
+                        musicnote.Mass = massADD + random.Next(3, 4);
                         musicnote.Mass -= MathHelper.Clamp((float)random.NextDouble() * 2f, 0, 1);
                     }
                     if (i >= 25 && i < 50)
@@ -1415,7 +1415,7 @@ namespace RumbleVoice
                         musicnote.position = new Vector2(random.Next(RumbleVoiceGame.fullScreen.Width), random.Next(RumbleVoiceGame.fullScreen.Height));
                         musicnote.texture = music_note_2_Texture;
 
-                        musicnote.Mass = massADD + (float)random.Next(3, 4);
+                        musicnote.Mass = massADD + random.Next(3, 4);
                         musicnote.Mass -= MathHelper.Clamp((float)random.NextDouble() * 2f, 0, 1);
                     }
                     if (i >= 50 && i < 75)
@@ -1426,7 +1426,7 @@ namespace RumbleVoice
 
                         // Random.Next(2, 3) always returns 2, so this group is lighter, with mass
                         // 2..3.
-                        musicnote.Mass = massADD + (float)random.Next(2, 3);
+                        musicnote.Mass = massADD + random.Next(2, 3);
                         musicnote.Mass -= MathHelper.Clamp((float)random.NextDouble() * 2f, 0, 1);
                     }
                     if (i >= 75)
@@ -1436,7 +1436,7 @@ namespace RumbleVoice
                         musicnote.texture = music_note_4_Texture;
 
                         // Random.Next(3, 3) returns 3, so this group also gets mass 3..4.
-                        musicnote.Mass = massADD + (float)random.Next(3, 3);
+                        musicnote.Mass = massADD + random.Next(3, 3);
                         musicnote.Mass -= MathHelper.Clamp((float)random.NextDouble() * 2f, 0, 1);
                     }
 
@@ -1480,8 +1480,8 @@ namespace RumbleVoice
                     // Map data onto the display, though only the first part if we didn't
                     // fill the entire window.
 
-                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / (float)echoSnapshotSamples);
-                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - ((float)RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
+                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / echoSnapshotSamples);
+                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - (RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
 
                     float yPos = RumbleVoiceGame.vertexPosColor[index].Position.Y * .01f;
 
@@ -1624,8 +1624,8 @@ namespace RumbleVoice
                     // Map data onto the display, though only the first part if we didn't
                     // fill the entire window.
 
-                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / (float)echoSnapshotSamples);
-                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - ((float)RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
+                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / echoSnapshotSamples);
+                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - (RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
 
                     float yPos = RumbleVoiceGame.vertexPosColor[index].Position.Y * .01f;
 
@@ -1721,8 +1721,8 @@ namespace RumbleVoice
                     // Map data onto the display, though only the first part if we didn't
                     // fill the entire window.
 
-                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / (float)echoSnapshotSamples);
-                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - ((float)RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
+                    RumbleVoiceGame.vertexPosColor[index].Position.X = index * ((float)RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Width / echoSnapshotSamples);
+                    RumbleVoiceGame.vertexPosColor[index].Position.Y = (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2) - (RumbleVoiceGame.ReadSample(RumbleVoiceGame.echoBuffer, i) / 32767.0f) * (RumbleVoiceGame.graphics.GraphicsDevice.Viewport.Height / 2);
 
                     float yPos = RumbleVoiceGame.vertexPosColor[index].Position.Y * .01f;
 
