@@ -356,7 +356,7 @@ namespace RumbleVoice
                                     // value.
                                     RumbleController(playerIndex, leftMotorAmount, rightMotorAmount, .05f);
                                 }
-                                catch (Exception e) { }
+                                catch (Exception) { }
                             }
                         }
                     }
@@ -417,9 +417,7 @@ namespace RumbleVoice
             keyboardState = input.CurrentKeyboardStates[(int)playerIndex];
             gamePadState = input.CurrentGamePadStates[(int)playerIndex];
 
-            bool gamePadDisconnected = false;
-
-            gamePadDisconnected = !gamePadState.IsConnected &&
+            bool gamePadDisconnected = !gamePadState.IsConnected &&
                                            input.GamePadWasConnected[(int)playerIndex];
 
             // Pause is taken on the pause button, or when the pad has just been disconnected.
@@ -533,7 +531,7 @@ namespace RumbleVoice
                                     RumbleVoiceGame.Controller_Counter[i] = 0;
                                 }
                             }
-                            catch(Exception e){}
+                            catch (Exception) { }
                             
                         }
                     }
@@ -680,7 +678,7 @@ namespace RumbleVoice
                                     RumbleVoiceGame.Controller_Counter[i] = 0;
                                 }
                             }
-                            catch (Exception e) { }
+                            catch (Exception) { }
 
                             ScreenManager.AddScreen(new SellScreen(), RumbleVoiceGame.controllingPlayer[0]);//PlayerOne
                             
@@ -714,7 +712,7 @@ namespace RumbleVoice
                                         RumbleVoiceGame.Controller_Counter[i] = 0;
                                     }
                                 }
-                                catch (Exception e) { }
+                                catch (Exception) { }
                                 ScreenManager.AddScreen(new SellScreen(), RumbleVoiceGame.controllingPlayer[0]);//PlayerOne
                             }
                             
@@ -751,7 +749,7 @@ namespace RumbleVoice
                                             RumbleVoiceGame.Controller_Counter[i] = 0;
                                         }
                                     }
-                                    catch (Exception e) { }
+                                    catch (Exception) { }
 
                                     ScreenManager.AddScreen(new SellScreen(), RumbleVoiceGame.controllingPlayer[0]);//PlayerOne
                                 }
@@ -948,12 +946,6 @@ namespace RumbleVoice
         /// 
         public override void Draw(GameTime gameTime)
         {
-
-            double time = (float)gameTime.TotalGameTime.TotalSeconds;
-
-            float pulsate = (float)Math.Sin(time * 6) + 1;
-
-            float scale = 1 + pulsate * 0.05f;
 
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target,
                                                Color.CornflowerBlue, 0, 0);
@@ -1521,7 +1513,6 @@ namespace RumbleVoice
                     }
 
 
-                    float massToAdd2 = 0;
                     for (int i2 = 0; i2 < RumbleVoiceGame.musicNotes.Count; i2++)
                     {
                         // The target scale grows with height above the bottom edge: 0 at the
@@ -1572,7 +1563,6 @@ namespace RumbleVoice
 
                             // Momentum is kept within 0..10 per frame.
                             RumbleVoiceGame.musicNotes[i2].momentum = MathHelper.Clamp(RumbleVoiceGame.musicNotes[i2].momentum, 0, 10);
-                            float myDirection = RumbleVoiceGame.musicNotes[i2].direction;
                             Vector2 myPosition = RumbleVoiceGame.musicNotes[i2].position;
                             float myMomentum = RumbleVoiceGame.musicNotes[i2].momentum;
                             myPosition.X += (float)(Math.Sin(RumbleVoiceGame.musicNotes[i2].direction) * myMomentum);
@@ -1584,10 +1574,9 @@ namespace RumbleVoice
                         // Every frame heavier notes sink faster: mass 4 at 16 ms moves 1.6 pixels
                         // down.
                         float massToAdd = (RumbleVoiceGame.musicNotes[i2].Mass * .025f) * RumbleVoiceGame.elapsedTime;
-                        RumbleVoiceGame.musicNotes[i2].position.Y += massToAdd + massToAdd2;
+                        RumbleVoiceGame.musicNotes[i2].position.Y += massToAdd;
                         if (RumbleVoiceGame.musicNotes[i2].position.Y < RumbleVoiceGame.safeBounds.Bottom - 64)
                         {
-                            float tryToRotate = MathHelper.Lerp(.005f, .05f, (RumbleVoiceGame.safeBounds.Bottom - RumbleVoiceGame.musicNotes[i2].position.Y) / 720.0f);
                             RumbleVoiceGame.musicNotes[i2].rotation += 0.005f * (RumbleVoiceGame.elapsedTime);
                         }
 
