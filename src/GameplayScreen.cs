@@ -367,7 +367,7 @@ namespace RumbleVoice
             // rumble cannot be left running.
             if (!IsActive || !currentlyConnected)
             {
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < InputState.MaxInputs; i++)
                 {
                     GamePad.SetVibration((PlayerIndex)i, 0.0f, 0.0f);
                 }
@@ -427,7 +427,7 @@ namespace RumbleVoice
             {
                 // Pause Screen
 
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < InputState.MaxInputs; i++)
                 {
                     GamePad.SetVibration((PlayerIndex)i, 0.0f, 0.0f);
                     // Counters are cleared together with the motors so that no pulse resumes after
@@ -525,7 +525,7 @@ namespace RumbleVoice
                             
                             try
                             {
-                                for (i = 0; i < 4; i++)
+                                for (i = 0; i < InputState.MaxInputs; i++)
                                 {
                                     GamePad.SetVibration((PlayerIndex)i, 0.0f, 0.0f);
                                     RumbleVoiceGame.Controller_Counter[i] = 0;
@@ -672,7 +672,7 @@ namespace RumbleVoice
                                 // The microphone and all rumble are stopped before the sell screen
                                 // covers this one.
                                 RumbleVoiceGame.StopMicrophone();
-                                for (i = 0; i < 4; i++)
+                                for (i = 0; i < InputState.MaxInputs; i++)
                                 {
                                     GamePad.SetVibration((PlayerIndex)i, 0.0f, 0.0f);
                                     RumbleVoiceGame.Controller_Counter[i] = 0;
@@ -706,7 +706,7 @@ namespace RumbleVoice
                                 try
                                 {
                                     RumbleVoiceGame.StopMicrophone();
-                                    for (i = 0; i < 4; i++)
+                                    for (i = 0; i < InputState.MaxInputs; i++)
                                     {
                                         GamePad.SetVibration((PlayerIndex)i, 0.0f, 0.0f);
                                         RumbleVoiceGame.Controller_Counter[i] = 0;
@@ -743,7 +743,7 @@ namespace RumbleVoice
                                     try
                                     {
                                         RumbleVoiceGame.StopMicrophone();
-                                        for (i = 0; i < 4; i++)
+                                        for (i = 0; i < InputState.MaxInputs; i++)
                                         {
                                             GamePad.SetVibration((PlayerIndex)i, 0.0f, 0.0f);
                                             RumbleVoiceGame.Controller_Counter[i] = 0;
@@ -860,7 +860,7 @@ namespace RumbleVoice
                 }
                 // Counts down each pulse and keeps its motor values set while it lasts; a pad is
                 // only driven while the mic is recording.
-                for (i = 0; i < 4; i++)
+                for (i = 0; i < InputState.MaxInputs; i++)
                 {
                     // Counters are indexed through controllingPlayer, so that array must hold at
                     // least 4 entries.

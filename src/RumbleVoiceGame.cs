@@ -45,9 +45,9 @@ namespace RumbleVoice
         /// <summary>
         /// The rumble pulse of each pad: time left and motor strengths.
         /// </summary>
-        public static float[] Controller_Counter = new float[4];
-        public static float[] Controller_LeftAmt = new float[4];
-        public static float[] Controller_RightAmt = new float[4];
+        public static float[] Controller_Counter = new float[InputState.MaxInputs];
+        public static float[] Controller_LeftAmt = new float[InputState.MaxInputs];
+        public static float[] Controller_RightAmt = new float[InputState.MaxInputs];
 
         public static SoundEffect soundEffect_Click;
         public static SoundEffect soundEffect_MenuClick;
