@@ -20,11 +20,7 @@ public class MicrophoneTests
     /// </summary>
     static void Hear(short sample)
     {
-        for (int i = 0; i < RumbleVoiceGame.echoBuffer.Length; i += 2)
-        {
-            RumbleVoiceGame.echoBuffer[i] = (byte)sample;
-            RumbleVoiceGame.echoBuffer[i + 1] = (byte)(sample >> 8);
-        }
+        Samples(Enumerable.Repeat(sample, RumbleVoiceGame.echoBuffer.Length / 2).ToArray()).CopyTo(RumbleVoiceGame.echoBuffer, 0);
     }
 
     /// <summary>

@@ -7,9 +7,6 @@ using static TestGame;
 
 public class PlaybackTests
 {
-    static byte[] Samples(params short[] samples) =>
-        samples.SelectMany(sample => new[] { (byte)sample, (byte)(sample >> 8) }).ToArray();
-
     static readonly byte[] voice = Samples(Enumerable.Repeat((short)1000, 441).ToArray());
 
     [Fact]

@@ -107,6 +107,12 @@ static class TestGame
         screen.HandleInput(new InputState());
     }
 
+    /// <summary>
+    /// The samples as 16-bit little-endian bytes, the way the microphone hands them over.
+    /// </summary>
+    public static byte[] Samples(params short[] samples) =>
+        samples.SelectMany(sample => new[] { (byte)sample, (byte)(sample >> 8) }).ToArray();
+
     public static GamePadState Pad(Vector2 leftStick, Vector2 rightStick, params Buttons[] buttons) =>
         new GamePadState(leftStick, rightStick, 0, 0, buttons);
 
